@@ -62,12 +62,7 @@ namespace AppServer
         {
             object[] items = value as object[];
             if (items != null)
-            {
-                List<string> texts = new List<string>();
-                foreach (object item in items)
-                    texts.Add(Text(item));
-                return String.Join(",", texts);
-            }
+                return String.Join(",", Array.ConvertAll(items, Text));
             return Convert.ToString(value, CultureInfo.InvariantCulture);
         }
 
@@ -207,7 +202,7 @@ namespace AppServer
             CheckLogin();
             try
             {
-                pDataOUT = Run(Text(pDataIN[0]), new List<object>(pDataIN).GetRange(1, pDataIN.Length - 1), -1).ToArray();
+                pDataOUT = Run(Text(pDataIN[0]), new ArraySegment<object>(pDataIN, 1, pDataIN.Length - 1), -1).ToArray();
                 pStError = "";
                 return 0;
             }
@@ -229,10 +224,7 @@ namespace AppServer
 
         public int Progreso(object[] pDataIn, out object[] pDataOut, out string pStError)
         {
-            CheckLogin();
-            pDataOut = pDataIn;
-            pStError = "";
-            return 0;
+            return Procesar(pDataIn, out pDataOut, out pStError);
         }
     }
 }
