@@ -88,16 +88,13 @@ namespace KEd3pcopBD
                 else
                     return result;
             }
-            catch (TimeoutException)
+            catch (TimeoutException tim)
             {
-                // WCF raises TimeoutException separately from CommunicationException, so timeouts
-                // also get one reconnect and retry here.
+                // WCF raises TimeoutException separately from CommunicationException. The server
+                // may still have applied the updates, so the session is rebuilt but they are not
+                // sent again.
                 InicializaServer();
-                result = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                if (result == null)
-                    return DBNull.Value;
-                else
-                    return result;
+                throw new COMException(tim.GetType().FullName + tim.Message);
             }
             catch (Exception ex)
             {
@@ -337,11 +334,7 @@ namespace KEd3pcopBD
             }
             catch (TimeoutException tim)
             {
-                // A timeout returns 0 with the timeout text instead of throwing. InicializaServer
-                // reads 0 as a successful login.
-                p_data_out = 0;
-                p_txtError = tim.Message;
-                return 0;
+                throw new COMException(tim.Message);
             }
             catch (Exception ex)
             {
@@ -553,13 +546,11 @@ namespace KEd3pcopBD
                 pDataOUT = (pDataOut);
                 return result;
             }
-            catch (TimeoutException)
+            catch (TimeoutException tim)
             {
+                // The server may still have run the statement, so it is not sent again.
                 InicializaServer();
-                arrData = (object[])pDataIN;
-                result = com.EjecutarSQL(arrData, out pDataOut, out pStError);
-                pDataOUT = (pDataOut);
-                return result;
+                throw new COMException(tim.GetType().FullName + "  " + tim.Message);
             }
             catch (Exception ex)
             {
@@ -588,11 +579,7 @@ namespace KEd3pcopBD
             }
             catch (TimeoutException tim)
             {
-                // As in ProgramLogin, a timeout yields result 0 with the timeout text in pStError
-                // instead of an exception.
-                pDataOut = 0;
-                pStError = tim.Message;
-                return 0;
+                throw new COMException(tim.GetType().FullName + "  " + Message);
             }
             catch (Exception ex)
             {
@@ -634,13 +621,15 @@ namespace KEd3pcopBD
         #region Dataset Members
 
         /// <summary>
-        /// Each call replaces com with a new channel. The arguments are kept so InicializaServer
-        /// can rebuild the same channel later.
+        /// Each call aborts the previous channel and replaces com with a new one. The arguments are
+        /// kept so InicializaServer can rebuild the same channel later.
         /// </summary>
         public void Set_Appserver(string valueA, string valueB)
         {
             g_valueA = valueA;
             g_valueB = valueB;
+            if (com != null)
+                ((IClientChannel)com).Abort();
             com = new KactusDiscovery.ServiceWrapper<ServiceReference.IKEd3pcopWCF>(valueA, valueB).Channel;
         }
 

@@ -72,6 +72,10 @@ namespace KEd3pcopBD.Tests
 
             Assert.NotEqual(0, Login("wrong", out dataOut, out error));
             Assert.Equal("Wrong user or password", error);
+
+            // On this runtime the first call on a channel whose server was restarted times out.
+            DropSession();
+            Assert.Throws<COMException>(() => server.ProgramLogin(new object[] { "user", "secret" }, out dataOut, out error));
         }
 
         [Fact]
@@ -111,6 +115,9 @@ namespace KEd3pcopBD.Tests
             Assert.Equal(new object[] { "a" }, (object[])dataOut);
             Assert.Equal(0, server.Progreso(new object[] { "b" }, out dataOut, out error));
             Assert.Equal(new object[] { "b" }, (object[])dataOut);
+            DropSession();
+            Assert.Throws<COMException>(() => server.Procesar(new object[] { "a" }, out dataOut, out error));
+            Login();
 
             TextWriter console = Console.Out;
             StringWriter printed = new StringWriter();
@@ -189,16 +196,22 @@ namespace KEd3pcopBD.Tests
         public void DroppedSessionReconnectsOrReportsInactivity()
         {
             Login();
-            DropSession();
             int result;
             string error;
-            Assert.Equal(new object[] { "1" }, Sql(out result, out error, "select 1"));
-            Assert.Equal(0, result);
+            Sql(out result, out error, "create table drop_t (id integer)");
+            // A statement that timed out may have run on the server, so it is not sent again, but
+            // the session is rebuilt for the next call.
+            DropSession();
+            Assert.Throws<COMException>(() => Sql(out result, out error, "insert into drop_t values (1)"));
+            DropSession();
+            int errors;
+            object owner = null;
+            Assert.Throws<COMException>(() => server.AS_ApplyUpdates("", "insert into drop_t values (2)", 0, out errors, ref owner));
+            Assert.Equal(new object[] { "0" }, Sql(out result, out error, "select count(*) from drop_t"));
 
             DropSession();
             int recsOut;
             object param = DBNull.Value;
-            object owner = null;
             Assert.Equal("2", server.AS_GetRecords("", -1, out recsOut, 0, "select 2", ref param, ref owner));
 
             DropSession();
