@@ -62,13 +62,14 @@ namespace KEd3pcopBD
         void AsignaEmpresa(Object pDataIN);
 
         /// <summary>
-        /// Communication errors and timeouts get one reconnect, one login replay and one retry.
+        /// Communication errors get one reconnect, one login replay and one retry. A timeout gets
+        /// the reconnect and the login replay, but the statement is not sent again.
         /// </summary>
         [ComVisible(true)]
         Int32 EjecutarSQL(Object pDataIN, out Object pDataOUT, out String pStError);
 
         /// <summary>
-        /// A timeout returns 0 with the timeout message instead of raising a COM error.
+        /// A timeout raises a COM error with the inactivity message.
         /// </summary>
         [ComVisible(true)]
         Int32 Procesar(Object pDataIn, out Object pDataOut, out String pStError);
