@@ -98,8 +98,7 @@ namespace KEd3pcopBD
             }
             catch (Exception ex)
             {
-                System.Runtime.InteropServices.COMException cE = new System.Runtime.InteropServices.COMException(ex.GetType().FullName + ex.Message);
-                throw cE;
+                throw new COMException(ex.GetType().FullName + ex.Message);
             }
         }
 
@@ -155,8 +154,7 @@ namespace KEd3pcopBD
             }
             catch (Exception ex)
             {
-                System.Runtime.InteropServices.COMException cE = new System.Runtime.InteropServices.COMException(ex.GetType().FullName + ex.Message);
-                throw cE;
+                throw new COMException(ex.GetType().FullName + ex.Message);
             }
         }
 
@@ -193,8 +191,7 @@ namespace KEd3pcopBD
             }
             catch (Exception ex)
             {
-                System.Runtime.InteropServices.COMException cE = new System.Runtime.InteropServices.COMException(ex.GetType().FullName + ex.Message);
-                throw cE;
+                throw new COMException(ex.GetType().FullName + ex.Message);
             }
         }
 
@@ -219,8 +216,7 @@ namespace KEd3pcopBD
             }
             catch (Exception ex)
             {
-                System.Runtime.InteropServices.COMException cE = new System.Runtime.InteropServices.COMException(ex.GetType().FullName + ex.Message);
-                throw cE;
+                throw new COMException(ex.GetType().FullName + ex.Message);
             }
         }
 
@@ -245,8 +241,7 @@ namespace KEd3pcopBD
             }
             catch (Exception ex)
             {
-                System.Runtime.InteropServices.COMException cE = new System.Runtime.InteropServices.COMException(ex.GetType().FullName + ex.Message);
-                throw cE;
+                throw new COMException(ex.GetType().FullName + ex.Message);
             }
         }
 
@@ -271,8 +266,7 @@ namespace KEd3pcopBD
             }
             catch (Exception ex)
             {
-                System.Runtime.InteropServices.COMException cE = new System.Runtime.InteropServices.COMException(ex.GetType().FullName + ex.Message);
-                throw cE;
+                throw new COMException(ex.GetType().FullName + ex.Message);
             }
         }
 
@@ -296,8 +290,7 @@ namespace KEd3pcopBD
             }
             catch (Exception ex)
             {
-                System.Runtime.InteropServices.COMException cE = new System.Runtime.InteropServices.COMException(ex.GetType().FullName + ex.Message);
-                throw cE;
+                throw new COMException(ex.GetType().FullName + ex.Message);
             }
         }
         #endregion
@@ -338,8 +331,7 @@ namespace KEd3pcopBD
             }
             catch (Exception ex)
             {
-                System.Runtime.InteropServices.COMException cE = new System.Runtime.InteropServices.COMException(ex.Message);
-                throw cE;
+                throw new COMException(ex.Message);
             }
         }
 
@@ -380,8 +372,7 @@ namespace KEd3pcopBD
             }
             catch (Exception ex)
             {
-                System.Runtime.InteropServices.COMException cE = new System.Runtime.InteropServices.COMException(ex.GetType().FullName + ex.Message);
-                throw cE;
+                throw new COMException(ex.GetType().FullName + ex.Message);
             }
         }
 
@@ -407,8 +398,7 @@ namespace KEd3pcopBD
             }
             catch (Exception ex)
             {
-                System.Runtime.InteropServices.COMException cE = new System.Runtime.InteropServices.COMException(ex.GetType().FullName + "  " + ex.Message);
-                throw cE;
+                throw new COMException(ex.GetType().FullName + "  " + ex.Message);
             }
         }
 
@@ -433,8 +423,7 @@ namespace KEd3pcopBD
             }
             catch (Exception ex)
             {
-                System.Runtime.InteropServices.COMException cE = new System.Runtime.InteropServices.COMException(ex.GetType().FullName + "  " + ex.Message);
-                throw cE;
+                throw new COMException(ex.GetType().FullName + "  " + ex.Message);
             }
         }
 
@@ -461,8 +450,7 @@ namespace KEd3pcopBD
             }
             catch (Exception ex)
             {
-                System.Runtime.InteropServices.COMException cE = new System.Runtime.InteropServices.COMException(ex.GetType().FullName + "  " + ex.Message);
-                throw cE;
+                throw new COMException(ex.GetType().FullName + "  " + ex.Message);
             }
         }
 
@@ -488,8 +476,7 @@ namespace KEd3pcopBD
             }
             catch (Exception ex)
             {
-                System.Runtime.InteropServices.COMException cE = new System.Runtime.InteropServices.COMException(ex.GetType().FullName + "  " + ex.Message);
-                throw cE;
+                throw new COMException(ex.GetType().FullName + "  " + ex.Message);
             }
         }
 
@@ -514,8 +501,7 @@ namespace KEd3pcopBD
             }
             catch (Exception ex)
             {
-                System.Runtime.InteropServices.COMException cE = new System.Runtime.InteropServices.COMException(ex.GetType().FullName + "  " + ex.Message);
-                throw cE;
+                throw new COMException(ex.GetType().FullName + "  " + ex.Message);
             }
         }
 
@@ -554,8 +540,7 @@ namespace KEd3pcopBD
             }
             catch (Exception ex)
             {
-                System.Runtime.InteropServices.COMException cE = new System.Runtime.InteropServices.COMException(ex.GetType().FullName + "  " + ex.Message);
-                throw cE;
+                throw new COMException(ex.GetType().FullName + "  " + ex.Message);
             }
         }
 
@@ -583,8 +568,7 @@ namespace KEd3pcopBD
             }
             catch (Exception ex)
             {
-                System.Runtime.InteropServices.COMException cE = new System.Runtime.InteropServices.COMException(ex.GetType().FullName + "  " + ex.Message);
-                throw cE;
+                throw new COMException(ex.GetType().FullName + "  " + ex.Message);
             }
         }
 
@@ -612,8 +596,7 @@ namespace KEd3pcopBD
             }
             catch (Exception ex)
             {
-                System.Runtime.InteropServices.COMException cE = new System.Runtime.InteropServices.COMException(ex.GetType().FullName + "  " + ex.Message);
-                throw cE;
+                throw new COMException(ex.GetType().FullName + "  " + ex.Message);
             }
         }
         #endregion
