@@ -309,7 +309,7 @@ namespace KEd3pcopBD
                 object[] pDataOut;
                 int result = com.ProgramLogin(pData, out pDataOut, out p_txtError);
 
-                p_data_out = (pDataOut);
+                p_data_out = pDataOut;
 
                 return result;
             }
@@ -353,7 +353,7 @@ namespace KEd3pcopBD
             {
                 object[] pDataOut;
                 int result = com.Generic(arrData, out pDataOut);
-                pDataOUT = (pDataOut);
+                pDataOUT = pDataOut;
                 return result;
             }
             catch (FaultException exp)
@@ -434,7 +434,7 @@ namespace KEd3pcopBD
                 object[] pPrograma = (object[])pArrPrograma;
                 object[] pDataOut;
                 com.BuscarPathProgramaArreglo(pPrograma, pStParams, pStTipUsua, pStCodUsua, out pDataOut);
-                pDataOUT = (pDataOut);
+                pDataOUT = pDataOut;
             }
             catch (FaultException exp)
             {
@@ -459,8 +459,7 @@ namespace KEd3pcopBD
             try
             {
                 object[] arrData = (object[])pDataIN;
-                int result = com.GenerarRMT(arrData);
-                return result;
+                return com.GenerarRMT(arrData);
             }
             catch (FaultException exp)
             {
@@ -515,7 +514,7 @@ namespace KEd3pcopBD
             {
                 arrData = (object[])pDataIN;
                 result = com.EjecutarSQL(arrData, out pDataOut, out pStError);
-                pDataOUT = (pDataOut);
+                pDataOUT = pDataOut;
                 return result;
             }
             catch (FaultException exp)
@@ -529,7 +528,7 @@ namespace KEd3pcopBD
                 InicializaServer();
                 arrData = (object[])pDataIN;
                 result = com.EjecutarSQL(arrData, out pDataOut, out pStError);
-                pDataOUT = (pDataOut);
+                pDataOUT = pDataOut;
                 return result;
             }
             catch (TimeoutException tim)
@@ -551,7 +550,7 @@ namespace KEd3pcopBD
                 object[] pData = (object[])pDataIn;
                 object[] pDataOUT;
                 int result = com.Procesar(pData, out pDataOUT, out pStError);
-                pDataOut = (pDataOUT);
+                pDataOut = pDataOUT;
                 return result;
             }
             catch (FaultException exp)
@@ -579,7 +578,7 @@ namespace KEd3pcopBD
                 object[] pData = (object[])pDataIn;
                 object[] pDataOUT;
                 int result = com.Progreso(pData, out pDataOUT, out pStError);
-                pDataOut = (pDataOUT);
+                pDataOut = pDataOUT;
                 return result;
             }
             catch (FaultException exp)
