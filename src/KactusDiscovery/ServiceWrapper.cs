@@ -10,13 +10,12 @@ namespace KactusDiscovery
     public class ServiceWrapper<T>
     {
         /// <summary>
-        /// valueA is the application server's host and valueB its port. The service listens at
-        /// net.tcp://valueA:valueB/ followed by the contract interface's name.
+        /// The service listens at net.tcp://host:port/ followed by the contract interface's name.
         /// </summary>
-        public ServiceWrapper(String valueA, String valueB)
+        public ServiceWrapper(String host, String port)
         {
             NetTcpBinding binding = new NetTcpBinding(SecurityMode.None);
-            EndpointAddress address = new EndpointAddress("net.tcp://" + valueA + ":" + valueB + "/" + typeof(T).Name);
+            EndpointAddress address = new EndpointAddress("net.tcp://" + host + ":" + port + "/" + typeof(T).Name);
             Channel = new ChannelFactory<T>(binding, address).CreateChannel();
         }
 
